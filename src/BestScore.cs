@@ -16,7 +16,9 @@ public class BestScore : MonoBehaviour {
 	
     public void ClearScore()
     {
-
+        PlayerPrefs.SetInt("best", 0);
+        PlayerPrefs.Save();
+        gameObject.GetComponent<Text>().text = "0";
     }
 	// Update is called once per frame
 	void Update ()

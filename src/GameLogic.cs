@@ -239,8 +239,8 @@ public class GameLogic : MonoBehaviour
                 // Width left after trimming, turned into a scale; with sizeX 3, overlaps 0.5,
                 // boxSize 3 and boxScale 1, it gives 2.5/3 ≈ 0.83.
                 float newScale = (sizeX - overlaps) / boxSize * boxScale;
-                // This checks the width before trimming, not the trimmed width.
-                if (sizeX < minSize)
+                // Ends the round when the trimmed width is too thin to stand on.
+                if (sizeX - overlaps < minSize)
                 {
                     GameOver();
                     return;

@@ -50,8 +50,7 @@ public class Share : MonoBehaviour
         else if (platformType == PlatformType.WeChatMoments)
         {
 
-            // There is no space before "layers" here, unlike the Weibo text.
-            content.SetTitle("do re mi fa so la si, My music tower has heap to " + msg + "layers!");
+            content.SetTitle("do re mi fa so la si, My music tower has heap to " + msg + " layers!");
             content.SetImageUrl("http://images.musictower.example/icon.jpg");
             content.SetUrl("http://download.musictower.example/app");
             content.SetShareType(4);
