@@ -37,8 +37,6 @@ public static class Program
     {
         Register();
         SceneManager.LoadScene("loading");
-        // The first frame loads the scene and the next starts its scripts.
-        Engine.Frame();
         Engine.Frame();
         Console.WriteLine(Status());
         for (string line; (line = Console.ReadLine()?.Trim()) != null && line != "quit";)

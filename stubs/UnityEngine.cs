@@ -279,7 +279,8 @@ namespace UnityEngine
     }
 
     // The engine's part: each frame runs Start (once, on the first frame its object is active in the
-    // hierarchy), Update, the Invoke timers, the tweens, the triggers, the destroys, then a scene load.
+    // hierarchy), Update, the Invoke timers, the tweens, the triggers and the destroys. A scene asked for
+    // in one frame is loaded as the next begins, so its scripts start before it shows.
     public static class Engine
     {
         public const float deltaTime = 1 / 60f;
@@ -301,6 +302,7 @@ namespace UnityEngine
 
         public static void Frame()
         {
+            SceneManager.LoadPending();
             MonoBehaviour[] live = Live<MonoBehaviour>();
             foreach (MonoBehaviour behaviour in live.Where(started.Add))
             {
@@ -323,7 +325,6 @@ namespace UnityEngine
             Triggers();
             doomed.ForEach(Remove);
             doomed.Clear();
-            SceneManager.LoadPending();
         }
 
         // OnTriggerEnter2D on the scripts of both objects when two active colliders begin to overlap
@@ -408,7 +409,7 @@ namespace UnityEngine.SceneManagement
         public static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static string pending;
 
-        // The current scene's objects go at the end of the frame, and the named scene is built.
+        // The current scene's objects go as the next frame begins, and the named scene is built.
         public static void LoadScene(string name)
         {
             if (scenes.ContainsKey(name))

@@ -29,7 +29,6 @@ public class GameTests
         GameLogic.LeftorRight = 0;
         SceneManager.LoadScene(scene);
         Engine.Frame();
-        Engine.Frame();
     }
 
     static string Output(Action action)
