@@ -161,7 +161,7 @@ public static class Program
         return share;
     }
 
-    public static string Status()
+    static string Status()
     {
         string status = "[" + Engine.scene + "]";
         if (Engine.scene == "menu")

@@ -283,8 +283,8 @@ namespace UnityEngine
     // in one frame is loaded as the next begins, so its scripts start before it shows.
     public static class Engine
     {
-        public const float deltaTime = 1 / 60f;
-        public static float time;
+        const float deltaTime = 1 / 60f;
+        internal static float time;
         public static string scene;
         public static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<(float at, MonoBehaviour target, string method)> timers = new List<(float, MonoBehaviour, string)>();

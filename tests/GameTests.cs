@@ -132,7 +132,7 @@ public class GameTests
         Assert.True(logic.MovingBox.position.x < turned);
 
         DropAt(0);
-        Assert.True(logic.MovingBox.position.x < 2.7f && logic.MovingBox.position.x > 2.6f);
+        Assert.InRange(logic.MovingBox.position.x, 2.6f, 2.69f);
     }
 
     [Fact]
