@@ -12,10 +12,10 @@ public class ADScript : MonoBehaviour
     public static Admob ad;  
     void Start()
     {
-        
-        Admob.Instance().bannerEventHandler += onBannerEvent;
-        Admob.Instance().interstitialEventHandler += onInterstitialEvent;
-        Admob.Instance().rewardedVideoEventHandler += onRewardedVideoEvent;
+        // Assigned, not added: a reloaded scene replaces the handlers of the instance it destroyed.
+        Admob.Instance().bannerEventHandler = onBannerEvent;
+        Admob.Instance().interstitialEventHandler = onInterstitialEvent;
+        Admob.Instance().rewardedVideoEventHandler = onRewardedVideoEvent;
 
         ad = Admob.Instance();
         ad.initAdmob("YOUR_ADMOB_BANNER_ID", "YOUR_ADMOB_INTERSTITIAL_ID");  

@@ -291,6 +291,11 @@ public class GameTests
         Assert.DoesNotContain("shown", Output(() => ADScript.ad.loadInterstitial()));
         GameLogic.Paused = true;
         Assert.Contains("interstitial YOUR_ADMOB_INTERSTITIAL_ID shown", Output(() => ADScript.ad.loadInterstitial()));
+
+        // A reloaded loading scene leaves one handler, so a loaded interstitial shows once.
+        Load("loading");
+        GameLogic.Paused = true;
+        Assert.Single(Output(() => ADScript.ad.loadInterstitial()).Split('\n'), l => l.Contains("shown"));
     }
 
     [Fact]
