@@ -294,7 +294,6 @@ public class GameTests
 
         // A reloaded loading scene leaves one handler, so a loaded interstitial shows once.
         Load("loading");
-        GameLogic.Paused = true;
         Assert.Single(Output(() => ADScript.ad.loadInterstitial()).Split('\n'), l => l.Contains("shown"));
     }
 
