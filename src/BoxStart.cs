@@ -9,8 +9,8 @@ public class BoxStart : MonoBehaviour {
     {
         // Index 0 moves the block right and index 1 moves it left, matching the spawn sides in
         // GameLogic.startPosX.
-        int[] directin = { 15, -15 };
-        transform.DOBlendableMoveBy(new Vector3(directin[GameLogic.LeftorRight], 0, 0), GameLogic.boxSpeed);
+        int[] directions = { 15, -15 };
+        transform.DOBlendableMoveBy(new Vector3(directions[GameLogic.LeftorRight], 0, 0), GameLogic.boxSpeed);
 
         // Flips the shared side so the next block starts from the opposite edge.
         if (GameLogic.LeftorRight == 1)
