@@ -288,7 +288,7 @@ public class GameLogic : MonoBehaviour
     {
         // Spawns above the last block, on the side BoxStart picks, with the trimmed width carried
         // over.
-        Transform newMovingBox = Instantiate(startMovingBox, new Vector3(startPosX[(LeftorRight)], MovingBox.position.y + addY, MovingBox.position.z), MovingBox.rotation) as Transform;
+        Transform newMovingBox = Instantiate(startMovingBox, new Vector3(startPosX[LeftorRight], MovingBox.position.y + addY, MovingBox.position.z), MovingBox.rotation) as Transform;
         MovingBox = newMovingBox;
         MovingBox.localScale = new Vector3(lastScale, MovingBox.localScale.y, MovingBox.localScale.z);
 
@@ -357,7 +357,7 @@ public class GameLogic : MonoBehaviour
     private void PlaySound()
     {
         // Plays the next note of the tune, then wraps to the start at the end.
-        boxSound.PlayOneShot(pauseSound[(curMusicscore[cueNote])-1]);
+        boxSound.PlayOneShot(pauseSound[curMusicscore[cueNote]-1]);
         cueNote++;
         if(cueNote>=curMusicscore.Length)
         {
@@ -372,8 +372,8 @@ public class GameLogic : MonoBehaviour
         gameOver.gameObject.SetActive(true);
         RecordScore();
         // Pans back down to the base so the whole tower is in view.
-        Camera.DOLocalMoveY((0), downTime);
-        BackGround.DOLocalMoveY((0), downTime); 
+        Camera.DOLocalMoveY(0, downTime);
+        BackGround.DOLocalMoveY(0, downTime); 
     }
 
 
@@ -399,8 +399,8 @@ public class GameLogic : MonoBehaviour
             if (MovingBox.position.y > 0)
             {
 
-                Camera.DOLocalMoveY((MovingBox.position.y), 0.7f);
-                BackGround.DOLocalMoveY((MovingBox.position.y), 0.7f);
+                Camera.DOLocalMoveY(MovingBox.position.y, 0.7f);
+                BackGround.DOLocalMoveY(MovingBox.position.y, 0.7f);
             }
             IsContinued = true;
             
@@ -426,8 +426,8 @@ public class GameLogic : MonoBehaviour
     private void CameraUp()
     {
 
-        Camera.DOLocalMoveY((MovingBox.position.y), 0.6f);
-        BackGround.DOLocalMoveY((MovingBox.position.y), 0.6f);
+        Camera.DOLocalMoveY(MovingBox.position.y, 0.6f);
+        BackGround.DOLocalMoveY(MovingBox.position.y, 0.6f);
     }
 
     private void AddNote(int notetype)

@@ -32,7 +32,7 @@ public class Share : MonoBehaviour
     /// </summary>
     public void ShareGame()
     {
-        string msg = (GameLogic.boxCount).ToString();
+        string msg = GameLogic.boxCount.ToString();
 
         content = new ShareContent();
 
